@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Linq;
 using DG.Tweening;
 using Dorletra;
-using Dorletra.Entities;
 using Dorletra.Application.Entities;
 using Dorletra.Application;
 using Dorletra.Application.Utils;

@@ -1,8 +1,5 @@
 using DG.Tweening;
-using Dorletra.Application.Extensions;
 using Dorletra.Application.Misc;
-using Dorletra.Application.TypeParsers;
-using Dorletra.Source.Data.Ls;
 using System;
 using UnityEngine;
 

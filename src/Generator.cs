@@ -1,8 +1,5 @@
 using Dorletra.Application.Entities;
-using Dorletra.Application.Extensions;
 using Dorletra.Application.Generators;
-using Dorletra.Application.TypeParsers;
-using Dorletra.Source.Data.Ls;
 using System;
 using UnityEngine;
 

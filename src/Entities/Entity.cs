@@ -1,5 +1,4 @@
 using Dorletra.Application.Misc;
-using Dorletra.Source.Data.Ls;
 using UnityEngine;
 
 namespace Dorletra.Application.Entities

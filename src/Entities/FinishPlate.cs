@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Dorletra.Application.Misc;
-using Dorletra.Source.Data.Ls;
 using UnityEngine;
 
 namespace Dorletra.Application.Entities

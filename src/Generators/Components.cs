@@ -1,4 +1,3 @@
-using Dorletra.Source.Data.Ls;
 using UnityEngine;
 
 namespace Dorletra.Application.Generators
