@@ -272,11 +272,13 @@ namespace Example
                 }
             }
             float track = 0f;
+            string plates = "-";
             foreach (Node plate in controller.elements.plate.GetElements())
             {
                 if (plate.states.create)
                 {
                     track = System.Math.Max(track, plate.transform.position.z + Dorletra.Application.Generators.Plate.Length);
+                    plates = plate.GetComponent<Renderer>().material.mainTexture.name;
                 }
             }
             string line = controller.state + (controller.IsPause() ? " (paused)" : "")
@@ -293,6 +295,7 @@ namespace Example
                 + (controller.controllers.notifications.states.create ? " toast=\"" + controller.controllers.notifications.GetComponent<UnityEngine.UI.Text>().text + "\"" : "")
                 + " mission=" + controller.controllers.mission.GetCurrentMission().type + ":" + controller.controllers.mission.GetCurrentMission().progress + "/" + controller.controllers.mission.GetCurrentMission().target + ":" + controller.controllers.mission.GetCurrentMission().state
                 + " ballTex=" + character.GetComponent<Renderer>().material.mainTexture?.name
+                + " plateTex=" + plates
                 + " build=" + values.buildIndex + (controller.isChr ? " christmas" : "")
                 + " snow=" + (controller.environment.snowParticle.isPlaying ? "on" : "off")
                 + " streaks=" + Count(controller.elements.characterDecoration2)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class AdsManager
 {
     private static AdsManager instance;
-    private readonly Dictionary<int, int> scores = new Dictionary<int, int>();
+    public readonly Dictionary<int, int> scores = new Dictionary<int, int>();
     public bool banner;
     public int interstitials;
 
@@ -39,6 +39,4 @@ public class AdsManager
             scores[board] = score;
         }
     }
-
-    public int GetScore(int board) => scores.TryGetValue(board, out int best) ? best : 0;
 }

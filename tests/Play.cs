@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Dorletra;
 using Dorletra.Application;
 using Example;
 using UnityEngine;
@@ -49,6 +50,39 @@ namespace Tests
         protected void Tap(Controller.State state)
         {
             controller.ChangeState(state);
+        }
+
+        /// <summary>
+        /// Steers the ball off the plates and plays on until the run ends.
+        /// </summary>
+        protected void SteerOff()
+        {
+            scene.Drag(200f);
+            Until(() => controller.state != Controller.State.GAME);
+        }
+
+        protected void Win()
+        {
+            Tap(Controller.State.GAME);
+            Until(() => controller.state == Controller.State.GAMEWIN, 4000);
+        }
+
+        protected string Texture(Node node)
+        {
+            return node.GetComponent<Renderer>().material.mainTexture.name;
+        }
+
+        /// <summary>
+        /// Random picks that all give the same value, kept within each pick's range.
+        /// </summary>
+        protected class Fixed : System.Random
+        {
+            public int value;
+
+            public override int Next(int min, int max)
+            {
+                return System.Math.Clamp(value, min, max - 1);
+            }
         }
 
         public void Dispose()
