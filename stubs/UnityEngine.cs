@@ -154,9 +154,15 @@ namespace UnityEngine
             }
         }
 
+        // A deactivated body leaves the physics world, so it comes back at rest.
         public void SetActive(bool value)
         {
             active = value;
+            Rigidbody body = GetComponent<Rigidbody>();
+            if (!value && body != null)
+            {
+                body.velocity = Vector3.zero;
+            }
         }
 
         public T AddComponent<T>() where T : Component, new()

@@ -43,6 +43,10 @@ namespace Tests
             Assert.NotEqual(colour, controller.environment.colorIndex);
             Assert.Equal(0f, controller.character.transform.position.z);
             Assert.Contains(controller.elements.plate.GetElements(), plate => plate.states.create && plate.transform.position.z == 0f);
+
+            Tap(Controller.State.GAME);
+            scene.Frames(30);
+            Assert.Equal(0.7f, controller.character.transform.position.y, 3);
         }
 
         [Fact]
