@@ -290,7 +290,7 @@ namespace Example
                 + " vz=" + character.GetVelocityZ().ToString("F1", CultureInfo.InvariantCulture)
                 + " fov=" + controller.cameras.main.GetComponent<Camera>().fieldOfView.ToString("F0", CultureInfo.InvariantCulture)
                 + " plates=" + Count(controller.elements.plate) + " track=" + track.ToString("F0", CultureInfo.InvariantCulture)
-                + (flight.gameObject.activeSelf ? " flight=" + values.time : "")
+                + (flight.gameObject.activeInHierarchy ? " flight=" + values.time : "")
                 + (controller.counter.texts.time.gameObject.activeSelf ? " bonus=" + controller.counter.texts.time.GetComponent<UnityEngine.UI.Text>().text : "")
                 + (controller.controllers.notifications.states.create ? " toast=\"" + controller.controllers.notifications.GetComponent<UnityEngine.UI.Text>().text + "\"" : "")
                 + " mission=" + controller.controllers.mission.GetCurrentMission().type + ":" + controller.controllers.mission.GetCurrentMission().progress + "/" + controller.controllers.mission.GetCurrentMission().target + ":" + controller.controllers.mission.GetCurrentMission().state
