@@ -23,6 +23,9 @@ namespace Tests
         [Fact]
         public void NextBuildIndexFollowsTheChanceBands()
         {
+            PlayerPrefs.SetInt("values.build.index", 0);
+            Assert.Equal(1, controller.counter.NextBuildIndex());
+
             Fixed random = new Fixed();
             Dorletra.Math.random = random;
             foreach ((int chance, int build) in new[] { (19, 1), (20, 2), (59, 3), (60, 7), (79, 7), (80, 4), (86, 4), (87, 5), (93, 5), (94, 6) })
@@ -37,13 +40,6 @@ namespace Tests
             controller.counter.isFirst = true;
             Assert.Equal(7, controller.counter.NextBuildIndex());
             Assert.Equal(6, PlayerPrefs.GetInt("values.build.index"));
-        }
-
-        [Fact]
-        public void FirstBuildIsOne()
-        {
-            PlayerPrefs.SetInt("values.build.index", 0);
-            Assert.Equal(1, controller.counter.NextBuildIndex());
         }
 
         [Fact]

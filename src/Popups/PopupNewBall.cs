@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Dorletra.Application
 {
@@ -7,8 +8,10 @@ namespace Dorletra.Application
     /// </summary>
     public class PopupNewBall : Popup
     {
+        [HideInInspector]
         public Item.Type type;
 
+        [HideInInspector]
         public int id;
 
         public PopupNewBall()

@@ -13,6 +13,7 @@ namespace Dorletra.Application.Popups
         [Header("Process settings")]
         public double duration;
 
+        [HideInInspector]
         public Type type;
 
         public Process()
