@@ -23,6 +23,7 @@ namespace Tests
             Assert.Equal("game", scene.VisibleScreen().name);
             Assert.Equal(1, controller.counter.resetTime);
             Assert.True(controller.counter.values.score.current >= score + 10);
+            Assert.DoesNotContain(controller.elements.plate.GetElements(), plate => plate.states.create && plate.transform.position.z >= controller.generator.components.plate.position.z);
         }
 
         [Fact]

@@ -47,6 +47,7 @@ namespace Dorletra.Application.Generators
         public override void Reset()
         {
             base.Reset();
+            controller.elements.Clear();
             index = 0;
             count = 0;
             finish = false;
