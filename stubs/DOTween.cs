@@ -361,7 +361,7 @@ namespace DG.Tweening
                     found.Add(t);
                 }
             }
-            return found;
+            return found.Count > 0 ? found : null;
         }
 
         public static void Clear()

@@ -135,7 +135,7 @@ namespace UnityEngine
                 {
                     boxes.Add(box);
                 }
-                else if (c is Rigidbody rb && rb.simulated && rb.gameObject.activeInHierarchy)
+                else if (c is Rigidbody rb && rb.gameObject.activeInHierarchy)
                 {
                     SphereCollider sphere = rb.GetComponent<SphereCollider>();
                     if (sphere != null && sphere.enabled)
@@ -157,7 +157,7 @@ namespace UnityEngine
                     body.transform.position = body.transform.position + body.velocity * dt;
                     foreach (BoxCollider box in boxes)
                     {
-                        if (box.gameObject == body.gameObject || box.isTrigger || sphere.isTrigger)
+                        if (box.gameObject == body.gameObject || box.isTrigger || sphere.isTrigger || !body.detectCollisions)
                         {
                             continue;
                         }
@@ -172,7 +172,7 @@ namespace UnityEngine
                 }
                 foreach (BoxCollider box in boxes)
                 {
-                    if (box.gameObject == body.gameObject)
+                    if (box.gameObject == body.gameObject || !body.detectCollisions)
                     {
                         continue;
                     }

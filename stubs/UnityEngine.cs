@@ -424,7 +424,7 @@ namespace UnityEngine
         public Vector3 velocity;
         public bool isKinematic;
         public bool useGravity = true;
-        public bool simulated = true;
+        public bool detectCollisions = true;
     }
 
     public class Collision

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using Dorletra.Application.Misc;
 using UnityEngine;
@@ -31,7 +32,11 @@ namespace Dorletra
         [HideInInspector]
         public Pausing pause;
 
-        private bool simulated;
+        private bool kinematic;
+
+        private bool detect;
+
+        private Vector3 velocity;
 
         public Node()
             : base()
@@ -97,15 +102,18 @@ namespace Dorletra
             if (!pause.state)
             {
                 pause.state = true;
-                foreach (Tween tween in DOTween.TweensByTarget(this))
+                foreach (Tween tween in DOTween.TweensByTarget(this) ?? new List<Tween>())
                 {
                     tween.Pause();
                 }
                 Rigidbody body = GetComponents().rigidBody;
                 if (body != null)
                 {
-                    simulated = body.simulated;
-                    body.simulated = false;
+                    kinematic = body.isKinematic;
+                    detect = body.detectCollisions;
+                    velocity = body.velocity;
+                    body.isKinematic = true;
+                    body.detectCollisions = false;
                 }
             }
         }
@@ -115,14 +123,16 @@ namespace Dorletra
             if (pause.state)
             {
                 pause.state = false;
-                foreach (Tween tween in DOTween.TweensByTarget(this))
+                foreach (Tween tween in DOTween.TweensByTarget(this) ?? new List<Tween>())
                 {
                     tween.Play();
                 }
                 Rigidbody body = GetComponents().rigidBody;
                 if (body != null)
                 {
-                    body.simulated = simulated;
+                    body.isKinematic = kinematic;
+                    body.detectCollisions = detect;
+                    body.velocity = velocity;
                 }
             }
         }
@@ -224,7 +234,8 @@ namespace Dorletra
 
         public virtual void SetSimulate(bool state = true)
         {
-            GetComponents().rigidBody.simulated = state;
+            GetComponents().rigidBody.isKinematic = !state;
+            GetComponents().rigidBody.detectCollisions = state;
         }
 
         public virtual Sequence Sequence(params Tween[] items)
@@ -279,7 +290,7 @@ namespace Dorletra
 
         public virtual void StopTweens(bool complete = false)
         {
-            foreach (Tween tween in DOTween.TweensByTarget(this))
+            foreach (Tween tween in DOTween.TweensByTarget(this) ?? new List<Tween>())
             {
                 tween.Kill(complete);
             }
@@ -296,7 +307,7 @@ namespace Dorletra
 
         public virtual Tween GetTween(string name)
         {
-            foreach (Tween tween in DOTween.TweensByTarget(this))
+            foreach (Tween tween in DOTween.TweensByTarget(this) ?? new List<Tween>())
             {
                 if (name.Equals(tween.id))
                 {
