@@ -180,7 +180,6 @@ namespace Dorletra.Application
         /// </summary>
         public virtual void Reset()
         {
-            elements.Clear();
             generator.Reset();
             isChr = false;
             counter.NextBuildIndex();
