@@ -47,6 +47,7 @@ namespace Dorletra.Application
 			characterDecoration1.Clear();
 			characterDecoration2.Clear();
 			characterDecoration3.Clear();
+			currency.Clear();
 			wheelParticle.Clear();
 			finishPlate.Clear();
 			chrGift.Clear();
@@ -66,6 +67,7 @@ namespace Dorletra.Application
 			characterDecoration1.Pause();
 			characterDecoration2.Pause();
 			characterDecoration3.Pause();
+			currency.Pause();
 			wheelParticle.Pause();
 			finishPlate.Pause();
 			chrGift.Pause();
@@ -86,6 +88,7 @@ namespace Dorletra.Application
 			characterDecoration1.Resume();
 			characterDecoration2.Resume();
 			characterDecoration3.Resume();
+			currency.Resume();
 			wheelParticle.Resume();
 			finishPlate.Resume();
 			chrGift.Resume();
