@@ -107,7 +107,7 @@ namespace Dorletra.Application
         /// The state before the last change.
         /// </summary>
         [HideInInspector]
-        public State p;
+        public State previous;
 
         [HideInInspector]
         public bool isChr;
@@ -121,7 +121,7 @@ namespace Dorletra.Application
 
         public virtual void ChangeState(State state)
         {
-            p = this.state;
+            previous = this.state;
             this.state = state;
 
             switch (state)

@@ -61,7 +61,7 @@ namespace Dorletra.Application
 		{
 			// A revive skips Reset, so the run keeps its score. Only a start from MENU or FINISH
 			// reloads the stored values.
-			switch (controller.p)
+			switch (controller.previous)
 			{
 				case Controller.State.MENU:
 				case Controller.State.FINISH:
@@ -69,7 +69,7 @@ namespace Dorletra.Application
 					break;
 			}
 
-			switch (controller.p)
+			switch (controller.previous)
 			{
 				case Controller.State.MENU:
 				case Controller.State.FINISH:

@@ -103,9 +103,9 @@ namespace Dorletra.Application
             controller.cameras.main.StopTweens(false);
             controller.cameras.main.SetPosition(0.0, 9.0, -2.0);
 
-            // Resets only when controller.p is GAME, FINISH, NONE or PROMOTION. Any other value
+            // Resets only when controller.previous is GAME, FINISH, NONE or PROMOTION. Any other value
             // keeps the current track and colours.
-            switch (controller.p)
+            switch (controller.previous)
             {
                 case Controller.State.GAME:
                 case Controller.State.FINISH:
@@ -143,7 +143,7 @@ namespace Dorletra.Application
             {
                 // Coming from MENU, the scene is reset and the camera returns to the start pose
                 // before play begins.
-                switch (controller.p)
+                switch (controller.previous)
                 {
                     case Controller.State.MENU:
                         Reset();
@@ -180,7 +180,7 @@ namespace Dorletra.Application
             controller.control.OnFinish();
             controller.counter.OnFinish();
 
-            switch (controller.p)
+            switch (controller.previous)
             {
                 case Controller.State.LOSE:
                 case Controller.State.GAME:

@@ -30,8 +30,8 @@ namespace Dorletra.Application
 
         public virtual void OnMenu()
         {
-            // Generation restarts only when controller.p is GAME, FINISH, NONE or PROMOTION.
-            switch (controller.p)
+            // Generation restarts only when controller.previous is GAME, FINISH, NONE or PROMOTION.
+            switch (controller.previous)
             {
                 case Controller.State.GAME:
                 case Controller.State.FINISH:
@@ -45,7 +45,7 @@ namespace Dorletra.Application
         public virtual void OnGame()
         {
             // From FINISH or REVIVE, the components are reset before play.
-            switch (controller.p)
+            switch (controller.previous)
             {
                 case Controller.State.FINISH:
                 case Controller.State.REVIVE:

@@ -48,7 +48,7 @@ namespace Dorletra.Application
         public virtual void OnGame()
         {
             Mission mission = GetCurrentMission();
-            if (controller.p != Controller.State.REVIVE && mission.state == Mission.State.NORMAL)
+            if (controller.previous != Controller.State.REVIVE && mission.state == Mission.State.NORMAL)
             {
                 mission.progress = 0;
             }
