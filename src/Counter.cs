@@ -263,7 +263,7 @@ namespace Dorletra.Application
 			texts.time.Destroy();
 			// Level is raised before Save, so the next Reset works out a longer levelDistance.
 			values.level++;
-			values.charactorRevivePostionZ = 0;
+			values.characterRevivePositionZ = 0;
 			reset = false;
 			resetTime = 0;
 			Save();
@@ -291,7 +291,7 @@ namespace Dorletra.Application
 			values.level = Storage.GetInt("values.level", 0);
 			// A missing or non-positive stored level starts at 1.
 			if (values.level <= 0) { values.level = 1; }
-            values.charactorRevivePostionZ = 0;
+            values.characterRevivePositionZ = 0;
 			
 			if(gameType == GameType.NORMAL) {
 				// Level 1 gives 800 and level 5 gives 1600, adding 200 per level. ENDLESS uses a
@@ -305,10 +305,10 @@ namespace Dorletra.Application
             UpdateData();
 		}
 		
-		public virtual void addCharactorReviveDistance(float dis)
+		public virtual void addCharacterReviveDistance(float dis)
 		{
 			// The revive point is kept 50 units behind the given distance.
-			values.charactorRevivePostionZ = dis - 50;
+			values.characterRevivePositionZ = dis - 50;
 		}
 
 		//保存计数
@@ -375,7 +375,7 @@ namespace Dorletra.Application
 			public int games;
 			public int currency;
 			public int level;
-			public float charactorRevivePostionZ;
+			public float characterRevivePositionZ;
 			public float levelDistance;
 			public int buildIndex;
 			public float newBallNotifyTime;

@@ -376,7 +376,7 @@ namespace Dorletra.Application
                             }
                         }
 
-                        controller.controllers.store.UsePlantByLv((int)controller.counter.values.level);
+                        controller.controllers.store.UsePlateByLv((int)controller.counter.values.level);
 
                         // When a ball was unlocked, this callback changes no state and shows no
                         // mission popup.

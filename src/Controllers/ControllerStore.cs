@@ -103,7 +103,7 @@ namespace Dorletra.Application
         /// The plate of the next track follows the level: level 2 takes 2002, and so on round the
         /// plates.
         /// </summary>
-        public virtual void UsePlantByLv(int level)
+        public virtual void UsePlateByLv(int level)
         {
             int id = 2001 + (level - 1) % 25;
             Storage.SetInt("values.store." + Item.Type.PLATE + ".select", id);
