@@ -365,18 +365,18 @@ namespace Dorletra.Application
                         {
                             if (controller.counter.values.level <= 3)
                             {
-                                isUnlocked = controller.controllers.store.UnLock(Item.Type.BALL, 2001 + (int)controller.counter.values.level);
+                                isUnlocked = controller.controllers.store.UnLock(Item.Type.BALL, 2001 + controller.counter.values.level);
                             }
                             else
                             {
-                                isUnlocked = controller.controllers.store.ShowNewBallUnlock(2001 + (int)controller.counter.values.level);
+                                isUnlocked = controller.controllers.store.ShowNewBallUnlock(2001 + controller.counter.values.level);
                                 // Pushes the new-ball notify time 120 s ahead so OnFinish does not
                                 // show the new-ball popup again right after.
                                 controller.counter.values.newBallNotifyTime = Time.time + 120.0f;
                             }
                         }
 
-                        controller.controllers.store.UsePlateByLv((int)controller.counter.values.level);
+                        controller.controllers.store.UsePlateByLv(controller.counter.values.level);
 
                         // When a ball was unlocked, this callback changes no state and shows no
                         // mission popup.
@@ -556,7 +556,7 @@ namespace Dorletra.Application
                 {
                     Node decoration = controller.elements.characterDecoration2.Create();
 
-                    float angle = (float)Math.Random(0.0, 360.0); 
+                    float angle = Math.Random(0.0, 360.0); 
                     float distance = 50.0f;
                     float radius = 1.0f;
                     double x = Math.Cos(angle) * radius;

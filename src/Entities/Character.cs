@@ -352,11 +352,11 @@ namespace Dorletra.Application.Entities
 						double speed = 10;
 						// Points downward with a small sideways spread. atan2 of straight down is
 						// −90°, so adding 90 lines the sprite up with its path.
-						var direction = new Vector3((float)Math.Random(-0.25, 0.25), -1, 0);
+						var direction = new Vector3(Math.Random(-0.25, 0.25), -1, 0);
 						
 						decoration.SetParent(content);
 						decoration.element.StopTweens();
-						decoration.element.SetScale(0.5, (float)Math.Random(1.0, 3.0), 1);
+						decoration.element.SetScale(0.5, Math.Random(1.0, 3.0), 1);
 						decoration.element.SetPosition(0, 0, 0.5f);
 						decoration.element.SetRotation(0f, 0F, Math.Rad2Deg(Math.Atan2(direction.y, direction.x)) + 90);
 						
@@ -555,7 +555,7 @@ namespace Dorletra.Application.Entities
 			trampoline -= 0.01;
 			if (ground)
 			{
-				rotation = (float) GetVelocityZ() / 2;
+				rotation = GetVelocityZ() / 2;
 			} else
 			{
 				// In the air, speed decays by speedDecreaseFactor per call but never goes below
@@ -606,7 +606,7 @@ namespace Dorletra.Application.Entities
 		
 		protected virtual void UpdateContent()
 		{
-			content.SetPosition(transform.position.x, transform.position.y, (double) transform.position.z); 
+			content.SetPosition(transform.position.x, transform.position.y, transform.position.z); 
 		}
 		
 		protected override void Update()
