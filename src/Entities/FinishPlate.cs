@@ -48,12 +48,12 @@ namespace Dorletra.Application.Entities
         {
             collider1.enabled = true;
             // The first box sits 0.8 below the second. Both boxes are 6 wide and 2 tall.
-            collider1.center = new UnityEngine.Vector3(0.0f, -0.8f, 15.63f * index / 2.0f);
-            collider1.size = new UnityEngine.Vector3(6.0f, 2.0f, 15.63f * index);
+            collider1.center = new Vector3(0.0f, -0.8f, Generators.Plate.Length * index / 2.0f);
+            collider1.size = new Vector3(6.0f, 2.0f, Generators.Plate.Length * index);
 
             collider2.enabled = true;
-            collider2.center = new UnityEngine.Vector3(0.0f, -0.0f, 15.63f * index / 2.0f);
-            collider2.size = new UnityEngine.Vector3(6.0f, 2.0f, 15.63f * index);
+            collider2.center = new Vector3(0.0f, -0.0f, Generators.Plate.Length * index / 2.0f);
+            collider2.size = new Vector3(6.0f, 2.0f, Generators.Plate.Length * index);
 
         }
 
@@ -92,9 +92,9 @@ namespace Dorletra.Application.Entities
         {
             base.Update();
 
-            collider1.center = new UnityEngine.Vector3(collider1.center.x, collider1.center.y, collider1.center.z);
+            collider1.center = new Vector3(collider1.center.x, collider1.center.y, collider1.center.z);
 
-            collider2.center = new UnityEngine.Vector3(collider2.center.x, collider2.center.y, collider2.center.z);
+            collider2.center = new Vector3(collider2.center.x, collider2.center.y, collider2.center.z);
         }
     }
 }
