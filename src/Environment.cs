@@ -305,8 +305,8 @@ namespace Dorletra.Application
             controller.screens.game.OnLose();
 
             Sequence(
-                Tweener_Delay.Delay(this, 0.1),
-                Tweener_Misc.Finish(this, () => {
+                Delay(0.1),
+                Finish(() => {
                     controller.screens.game.Hide(() => {
                         // Revive is offered only when there have been fewer than 3 resets, a
                         // rewarded video is ready, the score is at least 200 and the current
@@ -354,8 +354,8 @@ namespace Dorletra.Application
             controller.screens.game.OnWin();
 
             Sequence(
-                Tweener_Delay.Delay(this, 0.1),
-                Tweener_Misc.Finish(this, () => {
+                Delay(0.1),
+                Finish(() => {
                     controller.screens.game.Hide(() => {
                         bool isUnlocked = false;
                         // Ball rewards run only up to level 23, with the id set to 2001 plus the
@@ -591,15 +591,15 @@ namespace Dorletra.Application
                     // Fades in to 0.8 over 0.4 s after a 0.2 s delay. This runs as a separate
                     // sequence from the move below.
                     decoration.Sequence(
-                        Tweener_Delay.Delay(decoration, 0.2),
-                        Tweener_Color.Fade(decoration, 0.4, 0.8)
+                        decoration.Delay(0.2),
+                        decoration.Fade(0.4, 0.8)
                     );
 
                     // Moves 50 units outward on xy and 50 back on z over 1 s, then destroys
                     // itself.
                     decoration.Sequence(
-                        Tweener_Move.MoveBy(decoration, 1.0, distance * x, distance * y, distance * z),
-                        Tweener_Misc.Finish(decoration, () => {
+                        decoration.MoveBy(1.0, distance * x, distance * y, distance * z),
+                        decoration.Finish(() => {
                             decoration.Destroy(true);
                         })
                     );

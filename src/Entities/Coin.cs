@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Dorletra.Application.Misc;
 using System;
 using UnityEngine;
 
@@ -36,9 +35,9 @@ namespace Dorletra.Application.Entities
             Spawn(
                 Sequence
                     (
-                        Tweener_Move.MoveBy(this, 0.5, 0.0, 0.4, 0.0).SetEase(Ease.InOutSine),
-                        Tweener_Move.MoveBy(this, 0.5, 0.0, -0.4, 0.0).SetEase(Ease.InOutSine),
-                        Tweener_Misc.Loops(this)
+                        MoveBy(0.5, 0.0, 0.4, 0.0).SetEase(Ease.InOutSine),
+                        MoveBy(0.5, 0.0, -0.4, 0.0).SetEase(Ease.InOutSine),
+                        Loops()
                     )
             );
         }

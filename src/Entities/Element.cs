@@ -195,7 +195,7 @@ namespace Dorletra.Application.Entities
         /// </summary>
         protected virtual void UpdateColor()
         {
-            Node_Color.SetColor(this, Node_Color.GetColor(controller.control));
+            SetColor(Node_Color.GetColor(controller.control));
         }
 
         /// <summary>
